@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class CountDownPanel : MonoBehaviour 
+{
+    private LevelManager levelManager;
+
+    private void Awake() 
+    {
+        // The first LevelManager found in the scene is used.
+        levelManager = (LevelManager)FindObjectOfType(typeof(LevelManager));   
+    }
+
+    public void Go()
+    {
+        levelManager.StartJumping();
+    }
+
+    public void Hide()
+    {
+        levelManager.HidePanels();
+    }
+
+}
