@@ -415,7 +415,7 @@ public class Diver : MonoBehaviour
                 bubblesJumpCounter = 0;
             }
 
-            EventManager.TriggerEvent("JumpOnBubble", bubblesJumpCounter);
+            EventManager.TriggerEvent("SetComboMultiplier", bubblesJumpCounter);
         } else
         {
             isJumping = false;
@@ -630,7 +630,6 @@ public class Diver : MonoBehaviour
     {
         oxygen = 100;
         willDie = false;
-        lostLife = false;
         lastEnemyCollision = null;
 
         // 30 toggles every 0.1 s give about 3 s of blinking while further kicks and life loss are
@@ -646,6 +645,7 @@ public class Diver : MonoBehaviour
         spriteRenderer.enabled = true;
 
         isRespawned = false;
+        lostLife = false;
 
         yield return null;
     }
