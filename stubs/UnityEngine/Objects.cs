@@ -309,7 +309,7 @@ namespace UnityEngine
         readonly MonoBehaviour owner;
         readonly System.Collections.IEnumerator routine;
         int frame;
-        float resumeAt = float.MinValue;
+        double resumeAt = double.MinValue;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, System.Collections.IEnumerator routine)
@@ -322,7 +322,7 @@ namespace UnityEngine
 
         internal void Update()
         {
-            if (Alive && World.frame > frame && Time.time >= resumeAt - 0.00001f) Step();
+            if (Alive && World.frame > frame && Time.now >= resumeAt - 0.00001) Step();
         }
 
         internal void Step()
@@ -337,8 +337,8 @@ namespace UnityEngine
                 done = true;
                 World.Log(e);
             }
-            if (!done && routine.Current is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
-            else resumeAt = float.MinValue;
+            if (!done && routine.Current is WaitForSeconds wait) resumeAt = Time.now + wait.seconds;
+            else resumeAt = double.MinValue;
         }
     }
 }

@@ -179,9 +179,9 @@ namespace UnityEngine
         internal static void Frame()
         {
             frame++;
-            Time.time += Time.frameTime * Time.timeScale;
+            Time.now += 0.02 * Time.timeScale;
             StartPending();
-            for (fixedTime += Time.frameTime * Time.timeScale; fixedTime >= Time.frameTime - 0.000001; fixedTime -= Time.frameTime)
+            for (fixedTime += 0.02 * Time.timeScale; fixedTime >= 0.02 - 0.000001; fixedTime -= 0.02)
             {
                 Time.deltaTime = Time.frameTime;
                 Broadcast("FixedUpdate");
@@ -221,7 +221,7 @@ namespace UnityEngine
         internal const float frameTime = 0.02f;
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; } = frameTime;
-        public static float time { get; internal set; }
+        internal static double now;
     }
 
     public static class Input
