@@ -15,8 +15,8 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "Splash");
-        Host.Run(0.02f);
-        Console.WriteLine(Screen());
+        Host.Run(0.04f);
+        Console.WriteLine(ScreenLine());
 
         for (string line; (line = Console.ReadLine()) != null;)
         {
@@ -53,14 +53,14 @@ public static class Program
                 for (float left = float.Parse(what, CultureInfo.InvariantCulture); left > 0.001f; left -= 1)
                 {
                     Host.Run(Math.Min(1, left));
-                    Console.WriteLine(Screen());
+                    Console.WriteLine(ScreenLine());
                 }
                 return;
             default:
                 Console.WriteLine("commands: tap play|pause|resume|sounds|leaderboard|watch|nothanks|menu, hold left|right|none, tilt X, wait S");
                 return;
         }
-        Console.WriteLine(Screen());
+        Console.WriteLine(ScreenLine());
     }
 
     /// <summary>The button's own handler.</summary>
@@ -80,7 +80,7 @@ public static class Program
     }
 
     /// <summary>One line: the scene, the panels that show, the Texts on them, and the diver.</summary>
-    public static string Screen()
+    public static string ScreenLine()
     {
         string scene = SceneManager.GetActiveScene().name;
         string texts = string.Join(" ", UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled).Select(t => t.gameObject.name + "=" + t.text));

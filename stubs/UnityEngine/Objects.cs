@@ -50,8 +50,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? ((Component)target).gameObject;
-            go.transform.root.gameObject.kept = true;
+            Root(target).transform.root.gameObject.kept = true;
         }
 
         public static void Destroy(Object target)
@@ -62,10 +61,7 @@ namespace UnityEngine
 
         #region Instantiate
         public static T Instantiate<T>(T original) where T : Object
-        {
-            Transform from = Root(original).transform;
-            return Instantiate(original, from.position, Quaternion.identity);
-        }
+            => Instantiate(original, Root(original).transform.position, Quaternion.identity);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Instantiate(original, position, rotation, null);

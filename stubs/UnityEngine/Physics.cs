@@ -68,7 +68,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const float gravity = -9.81f;
+        const float gravity = -9.81f;
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static HashSet<(BoxCollider2D, BoxCollider2D)> contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
