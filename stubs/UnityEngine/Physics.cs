@@ -123,7 +123,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<BoxCollider2D> Boxes()
-            => World.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(b => b.enabled).ToArray();
+            => World.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(b => b.enabled);
 
         static bool Ignored(Component a, Component b) => ignored.Contains((a.gameObject.layer, b.gameObject.layer));
 
@@ -135,16 +135,16 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             BoxCollider2D[] boxes = Boxes().ToArray();
+            Rigidbody2D[] bodies = boxes.Select(b => b.GetComponentInParent<Rigidbody2D>()).ToArray();
             foreach (Rigidbody2D body in World.objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b).ToArray())
             {
                 if (body.bodyType == RigidbodyType2D.Static) continue;
                 if (body.bodyType == RigidbodyType2D.Dynamic) body.velocity.y += gravity * body.gravityScale * dt;
                 Vector2 move = body.velocity * dt;
                 body.transform.position += (Vector3)move;
-                if (body.bodyType == RigidbodyType2D.Dynamic && move.y < 0f) Land(body, move.y, boxes);
+                if (body.bodyType == RigidbodyType2D.Dynamic && move.y < 0f) Land(body, move.y, boxes, bodies);
             }
             var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
-            Rigidbody2D[] bodies = boxes.Select(b => b.GetComponentInParent<Rigidbody2D>()).ToArray();
             for (int i = 0; i < boxes.Length; i++)
             {
                 for (int j = i + 1; j < boxes.Length; j++)
@@ -158,11 +158,12 @@ namespace UnityEngine
             contacts = now;
         }
 
-        static void Land(Rigidbody2D body, float moved, BoxCollider2D[] boxes)
+        /// <summary>The boxes' bodies come in beside them, in the same order.</summary>
+        static void Land(Rigidbody2D body, float moved, BoxCollider2D[] boxes, Rigidbody2D[] bodies)
         {
             foreach (BoxCollider2D own in SolidBoxes(body))
             {
-                foreach (BoxCollider2D other in boxes.Where(b => !b.isTrigger && b.GetComponentInParent<Rigidbody2D>() != body && !Ignored(body, b)))
+                foreach (BoxCollider2D other in boxes.Where((b, i) => !b.isTrigger && bodies[i] != body && !Ignored(body, b)))
                 {
                     float top = other.Max.y, bottom = own.Min.y;
                     bool wasAbove = bottom - moved >= top - 0.001f;
