@@ -661,7 +661,7 @@ public class Diver : MonoBehaviour
         {
             maxReachedHeight = reachedHeight;
 
-            scoreManager.Score += (int) (heightDiff * 10);
+            scoreManager.Score += Mathf.RoundToInt(heightDiff * 10);
 
             PlayerStats.Distance = (int) maxReachedHeight;
             PlayerStats.Score = scoreManager.Score;

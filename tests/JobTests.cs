@@ -82,6 +82,14 @@ public class JobTests
         Assert.Equal(100, PlayerStats.Distance);
         Assert.Equal(2, Scenes.levelManager.Level);
         Assert.Contains("LevelUp:2", AnalyticsEvent.sent);
+        Play.Diver.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        int score = Score;
+        for (int tenths = 1004; tenths <= 1103; tenths++)
+        {
+            Play.Diver.transform.position = new Vector3(0, tenths / 10f);
+            Host.Run(0.02f);
+        }
+        Assert.Equal(score + 100, Score);
     }
 
     [Fact]
