@@ -82,7 +82,7 @@ public class JobTests
         Assert.Equal(100, PlayerStats.Distance);
         Assert.Equal(2, Scenes.levelManager.Level);
         Assert.Contains("LevelUp:2", AnalyticsEvent.sent);
-        Play.Diver.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        Body.bodyType = RigidbodyType2D.Static;
         int score = Score;
         for (int tenths = 1004; tenths <= 1103; tenths++)
         {
