@@ -42,6 +42,14 @@ public static class EventManager
         }
     }
 
+    public static void RemoveListener(string eventName, UnityAction<string> listener)
+    {
+        if (stringEvents.ContainsKey(eventName))
+        {
+            stringEvents[eventName].RemoveListener(listener);
+        }
+    }
+
     public static void TriggerEvent(string eventName)
     {
         if (events.ContainsKey(eventName))

@@ -114,8 +114,6 @@ public class Oxygen : MonoBehaviour
             if (amount <= 0)
             {
                 isEmpty = true;
-                // After any break, loading state, animation and sound are reset only by
-                // OnTriggerExit2D.
                 break;
             }
             
@@ -127,5 +125,12 @@ public class Oxygen : MonoBehaviour
 
             yield return new WaitForSeconds(loadSpeed);
         }        
+
+        // After any break, loading state, animation and sound are reset as on OnTriggerExit2D.
+        isLoading = false;
+
+        UpdateAnimation();
+
+        audioSource.Stop();
     }
 }

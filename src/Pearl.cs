@@ -38,7 +38,7 @@ public class Pearl : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.tag == "Player" && !isEmpty)
+        if (collision.tag == "Player" && isAvailable && !isEmpty)
         {
             // Stopping the toggle freezes the shell. isEmpty makes every later contact ignored.
             StopCoroutine(openCloseCoroutine);

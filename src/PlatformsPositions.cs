@@ -5,8 +5,8 @@ public class PlatformsPositions : MonoBehaviour
     private static Vector2 lastPosition;
 
     /// <summary>
-    /// Picks a random point whose position differs from the one returned last. lastPosition is
-    /// static, so every caller shares it.
+    /// Picks a random point whose position differs from the one returned last, unless no point
+    /// differs. lastPosition is static, so every caller shares it.
     /// </summary>
     public static Vector2 NextPosition(Transform[] platformsPositions)
     {
@@ -20,7 +20,7 @@ public class PlatformsPositions : MonoBehaviour
 
             position = platformsPositions[index].position;
         }
-        while (position == lastPosition);
+        while (position == lastPosition && System.Array.Exists(platformsPositions, p => (Vector2)p.position != lastPosition));
 
         lastPosition = position;
 

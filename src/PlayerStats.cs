@@ -67,6 +67,8 @@ public class PlayerStats : MonoBehaviour
 
         EnemyKilled = 0;
         
+        Distance = 0;
+
         CoinsCollected = 0;
 
         PearlsCollected = 0;

@@ -42,6 +42,11 @@ public class TopDistancePlayers : MonoBehaviour
         GameServices.LoadScores(Constants.TopDistanceReachedId);
     }
 
+    void OnDestroy()
+    {
+        EventManager.RemoveListener("ScoresLoaded", OnScoresLoaded);
+    }
+
     void FixedUpdate()
     {
         FollowTheCamera();

@@ -192,9 +192,13 @@ public class JobTests
         Play.Start();
         GameObject pearl = Play.Spawn("Pearl", 5, 0);
         Animator animator = pearl.GetComponent<Animator>();
+        Host.Run(0.02f);
+        int score = Score;
+        Play.Touch(pearl);
+        Assert.Equal(score, Score);
         Host.Run(1.1f);
         Assert.True(animator.GetBool("IsAvailable"));
-        int score = Score;
+        score = Score;
         Play.Touch(pearl);
         Play.Touch(pearl);
         Assert.Equal(score + 10, Score);
@@ -409,9 +413,11 @@ public class JobTests
         Assert.True(PlayerStats.Distance > 0);
         Assert.Equal(PlayerStats.Distance, GameServices.scoreAchievements["jumper"]);
         GameObject pearl = Play.Spawn("Pearl", 5, 0);
-        Host.Run(0.02f);
+        Host.Run(1.1f);
         Play.Touch(pearl);
         Assert.Equal(1, GameServices.scoreAchievements["pearls"]);
+        Play.Load("Game");
+        Assert.Equal(0, PlayerStats.Distance);
     }
 
     [Fact]

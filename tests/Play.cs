@@ -29,7 +29,6 @@ static class Play
         Load("Empty");
         PlayerPrefs.DeleteAll();
         PlayerStats.IsGameOver = false;
-        PlayerStats.Distance = 0;
         GameServices.scoreAchievements.Clear();
         GameServices.achievements.Clear();
         UnityEngine.Analytics.AnalyticsEvent.sent.Clear();

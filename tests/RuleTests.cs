@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -80,7 +81,7 @@ public class RuleTests
     static int Pooled() => ObjectPool.Instance.GetComponentsInChildren<Transform>().Count(t => t.gameObject.name == "Grass");
 
     [Fact]
-    public void APlatformPointNeverRepeatsTheLastOne()
+    public async Task APlatformPointNeverRepeatsTheLastOneUnlessItIsTheOnlyOne()
     {
         Play.Fresh();
         Transform[] points = { new GameObject().transform, new GameObject().transform };
@@ -92,6 +93,9 @@ public class RuleTests
             Assert.NotEqual(last, next);
             last = next;
         }
+        Transform[] one = { points[0] };
+        Task<Vector2> twice = Task.Run(() => PlatformsPositions.NextPosition(one) + PlatformsPositions.NextPosition(one));
+        Assert.Same(twice, await Task.WhenAny(twice, Task.Delay(1000)));
     }
 
     [Fact]
