@@ -7,7 +7,7 @@ public class CountDownPanel : MonoBehaviour
     private void Awake() 
     {
         // The first LevelManager found in the scene is used.
-        levelManager = (LevelManager)FindObjectOfType(typeof(LevelManager));   
+        levelManager = FindObjectOfType<LevelManager>();   
     }
 
     public void Go()

@@ -33,8 +33,6 @@ namespace UnityEngine
         #region Finding
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
-        public static Object FindObjectOfType(Type type) => Found().FirstOrDefault(type.IsInstanceOfType);
-
         public static T[] FindObjectsOfType<T>() where T : Object => Found().OfType<T>().ToArray();
 
         static IEnumerable<Object> Found()
