@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the gameplay rests on.</summary>
 public class RuleTests
 {
     static ObjectAndProbability Entry(GameObject gameObject, int probability)

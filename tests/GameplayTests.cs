@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One short test for each job of the game, played through the example's scenes.</summary>
-public class JobTests
+/// <summary>One short test for each thing the game does, played through the example's scenes.</summary>
+public class GameplayTests
 {
     static Rigidbody2D Body => Play.Diver.GetComponent<Rigidbody2D>();
 
